@@ -110,16 +110,16 @@ namespace SudokuPRO
 			if (File.Exists(sDataFileName))
 			{
 				XmlDocument doc = new XmlDocument();
-				doc.Load(sDataFileName);
-				XmlNodeList nodeList = doc.GetElementsByTagName("BGColor");
-				string sColor = "";
-				foreach (XmlNode xn in nodeList)
-				{
-					XmlElement xe = (XmlElement)xn;
-					sColor = xe.GetElementsByTagName("Color")[0].InnerText;
-				}
 				try
 				{
+					doc.Load(sDataFileName);
+					XmlNodeList nodeList = doc.GetElementsByTagName("BGColor");
+					string sColor = "";
+					foreach (XmlNode xn in nodeList)
+					{
+						XmlElement xe = (XmlElement)xn;
+						sColor = xe.GetElementsByTagName("Color")[0].InnerText;
+					}
 					int iTemp = Convert.ToInt32(sColor,10);
 					iReturn = iTemp;
 				}

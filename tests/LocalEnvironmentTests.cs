@@ -43,6 +43,10 @@ namespace SudokuPRO
 			Assert.Equal(-16744448, LocalEnvironment.Instance().GetBGColor());
 			File.WriteAllText(sConf, "<Config><BGColor><Color>green</Color></BGColor></Config>");
 			Assert.Equal(-1, LocalEnvironment.Instance().GetBGColor());
+			File.WriteAllText(sConf, "<Config><BGColor><Color>-16744448");
+			Assert.Equal(-1, LocalEnvironment.Instance().GetBGColor());
+			File.WriteAllText(sConf, "<Config><BGColor/></Config>");
+			Assert.Equal(-1, LocalEnvironment.Instance().GetBGColor());
 			File.Delete(sConf);
 		}
 
