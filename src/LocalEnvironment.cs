@@ -120,8 +120,7 @@ namespace SudokuPRO
 						XmlElement xe = (XmlElement)xn;
 						sColor = xe.GetElementsByTagName("Color")[0].InnerText;
 					}
-					int iTemp = Convert.ToInt32(sColor,10);
-					iReturn = iTemp;
+					iReturn = Convert.ToInt32(sColor,10);
 				}
 				catch
 				{
