@@ -163,18 +163,16 @@ namespace SudokuPRO
                 return;
 
             //get current date/time
-            System.DateTime dt = System.DateTime.Now;
+            DateTime dt = DateTime.Now;
 
             //write DT value back to file
-            System.IO.StreamWriter log = null;
             sText = dt.ToShortDateString() + " " + dt.ToShortTimeString() + "\t" + sText;
             try
             {
-                using (log = new StreamWriter(sLogFileName, true))
+                using (StreamWriter log = new StreamWriter(sLogFileName, true))
                 {
                     log.WriteLine(sText);
                 }
-                log.Close();
             }
             catch
             {
